@@ -46,7 +46,7 @@ namespace UnityEngine
             }
             foreach (var child in original.transform.children)
             {
-                CopyTree(child.gameObject, copies);
+                CopyTree(child.gameObject, copies).transform.parent = copy.transform;
             }
             return copy;
         }
