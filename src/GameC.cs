@@ -72,6 +72,7 @@ public class GameC : MonoBehaviour
         {
             waitForAnyKey = false;
             onAnyKey?.Invoke();
+            return;
         }
 
         // While waiting, Escape, camera and subsystem ticks are all skipped.
