@@ -77,21 +77,15 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 size = new Vector2(1, 1);
-        internal readonly HashSet<Collider2D> touching = new HashSet<Collider2D>();
+        internal readonly HashSet<Collider2D> touching = new();
 
-        public Rigidbody2D attachedRigidbody
-        {
-            get
-            {
-                for (var node = transform; node != null; node = node.parent)
-                {
-                    var body = node.GetComponent<Rigidbody2D>();
-                    if (body != null)
-                        return body;
-                }
-                return null;
-            }
-        }
+        /// <summary>
+        /// The body on this object or the nearest parent.
+        /// </summary>
+        public Rigidbody2D attachedRigidbody => BodyAbove(transform);
+
+        private static Rigidbody2D BodyAbove(Transform node)
+            => node == null ? null : node.GetComponent<Rigidbody2D>() ?? BodyAbove(node.parent);
 
         internal bool Overlaps(Collider2D other)
         {

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal static readonly List<(GameObject target, float time)> destroys = new List<(GameObject, float)>();
+        internal static readonly List<(GameObject target, float time)> destroys = new();
 
         /// <summary>
         /// One frame over the active objects under roots, in Unity's order: Start, physics, Update,

@@ -62,7 +62,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new();
         public readonly Transform transform;
         public string tag = "Untagged";
         public bool activeSelf = true;
@@ -119,7 +119,7 @@ namespace UnityEngine
     /// </summary>
     public class Transform : Component
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new();
         private Transform parentTransform;
         public Vector3 localPosition;
 
@@ -144,7 +144,7 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool started;
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal readonly List<Coroutine> coroutines = new();
 
         /// <summary>
         /// Runs the routine at once up to its first yield, as Unity does.
@@ -166,7 +166,7 @@ namespace UnityEngine
     public class Coroutine
     {
         internal readonly IEnumerator routine;
-        private readonly Stack<IEnumerator> running = new Stack<IEnumerator>();
+        private readonly Stack<IEnumerator> running = new();
         private float wait;
 
         internal Coroutine(IEnumerator routine)
@@ -206,7 +206,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
     }

@@ -25,8 +25,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
         public static float SqrMagnitude(Vector2 v) => v.x * v.x + v.y * v.y;
-
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
