@@ -16,9 +16,10 @@ namespace UnityEngine
         public static void Step(GameObject[] roots, float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            var waiting = All<MonoBehaviour>(roots).SelectMany(b => b.coroutines.Select(c => (b, c))).ToArray();
+            var behaviours = All<MonoBehaviour>(roots);
+            var waiting = behaviours.SelectMany(b => b.coroutines.Select(c => (b, c))).ToArray();
 
-            foreach (var behaviour in All<MonoBehaviour>(roots).Where(b => !b.started))
+            foreach (var behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
                 Send(behaviour, "Start");
