@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class LevelC : EntityC
 {
-    private PatrollerC[] partrols = null;
+    private PatrollerC[] patrols = null;
 
     /// <summary>
     /// Patrollers and flows are found among children once; later-added children are not ticked.
@@ -11,8 +11,8 @@ public class LevelC : EntityC
     protected override void OnPostInitialize()
     {
         base.OnPostInitialize();
-        partrols = GetComponentsInChildren<PatrollerC>();
-        Array.ForEach(partrols, p => p.Initialize());
+        patrols = GetComponentsInChildren<PatrollerC>();
+        Array.ForEach(patrols, p => p.Initialize());
 
         var flows = GetComponentsInChildren<FlowC>();
         Array.ForEach(flows, flow => flow.Initialize());
@@ -25,9 +25,9 @@ public class LevelC : EntityC
 
     private void PatrolTick()
     {
-        if (partrols == null)
+        if (patrols == null)
             return;
 
-        Array.ForEach(partrols, p => p.Tick());
+        Array.ForEach(patrols, p => p.Tick());
     }
 }
