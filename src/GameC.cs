@@ -157,7 +157,7 @@ public class GameC : MonoBehaviour
         finalPush.gameObject.SetActive(true);
         // Camera follows the animation's offset instead of the hidden player.
         mainCamera.SetStickyTarget(finalPush.CameraOffset);
-        player.Transform.position = CurrentStartPosition.transform.position;
+        player.Transform.position = CurrentStartPosition.position;
     }
 
     public void EndPhase2()
