@@ -56,10 +56,9 @@ public class PlayerC : EntityC
         // For input 0.5 with speed 1 this gives 1; animator runs at 2, and pitch and volume scale
         // from 1.
         float horizontalSpeed = 2 * Mathf.Abs(body.velocity.x);
-        float animatorSpeed = 2 * horizontalSpeed;
 
         // Animator
-        animator.speed = animatorSpeed;
+        animator.speed = 2 * horizontalSpeed;
 
         // Audio
         audioSource.pitch = horizontalSpeed * audioPitchMultiplier;
